@@ -1,0 +1,5 @@
+namespace JALVIVIK.Windows.Forms
+{
+	public delegate void IUnknownObtainedEventHandler(object sender, IUnknownObtainedEventArgs args);
+
+}

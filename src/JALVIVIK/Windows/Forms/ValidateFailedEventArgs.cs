@@ -1,0 +1,5 @@
+namespace JALVIVIK.Windows.Forms
+{
+	public delegate void ValidateFailedEventHandler(object sender, ValidateFailedEventArgs args);
+
+}
