@@ -189,7 +189,7 @@ namespace PhotoIndex
 		{
 			get
 			{
-				return m_Parent.FullPath + @"\" + Name;
+				return m_Parent.FullPath + Path.DirectorySeparatorChar + Name;
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Data;
 
 namespace PhotoIndex
 {
@@ -10,7 +11,7 @@ namespace PhotoIndex
 	/// This class wraps the System.IO.FileInfo in order to provide a custom interface
 	/// for presentation of file information
 	/// </remarks>
-	public class PhotoFile :  Photo.IPhoto
+	public class PhotoFile :  Photo.IPhoto, Photo.IFile
 	{
 		private FileInfo m_FileInfo;
 		private Photo.IPhoto m_Parent;
@@ -111,6 +112,64 @@ namespace PhotoIndex
 			{PhotoChanged += value;}
 			remove
 			{PhotoChanged -= value;}
+		}
+		#endregion
+
+		#region FileInterface
+
+		//Our row in the index, or null while we are not indexed
+		private PhotoIndex.PhotoRow Row
+		{
+			get
+			{
+				foreach(PhotoIndex.PhotoRow r in m_PhotoIndex.Photo)
+					if(r.File == Name)
+						return r;
+				return null;
+			}
+		}
+
+		private PhotoIndex.PhotoRow EnsureRow()
+		{
+			if(Row == null)
+				m_PhotoIndex.Photo.AddPhotoRow(Name, "");
+			return Row;
+		}
+
+		public string this[Photo.PIString s]
+		{
+			get
+			{
+				return (Row == null) ? "" : Row[s.ToString()].ToString();
+			}
+			set
+			{
+				EnsureRow()[s.ToString()] = value;
+				FireChanged(new Photo.PhotoChangedEventArgs(Photo.PhotoChangedEventArgs.Types.DataString, this, s));
+			}
+		}
+
+		public string[] this[Photo.PIStringList l]
+		{
+			get
+			{
+				if(Row == null)
+					return new string[0];
+				DataRow[] rows = Row.GetChildRows("Photo_" + l);
+				string[] values = new string[rows.Length];
+				for(int i = 0; i < rows.Length; i++)
+					values[i] = rows[i][l + "_Column"].ToString();
+				return values;
+			}
+			set
+			{
+				PhotoIndex.PhotoRow r = EnsureRow();
+				foreach(DataRow child in r.GetChildRows("Photo_" + l))
+					child.Table.Rows.Remove(child);
+				foreach(string v in value)
+					m_PhotoIndex.Tables[l.ToString()].Rows.Add(new object[] {v, r["Photo_Id"]});
+				FireChanged(new Photo.PhotoChangedEventArgs(Photo.PhotoChangedEventArgs.Types.DataStringList, this, l));
+			}
 		}
 		#endregion
 	}

@@ -13,7 +13,7 @@ namespace PhotoIndex
 	/// features such as lazy init and subfolder enumeration, as well as a
 	/// custom interface for presentation of folder information.
 	/// </remarks>
-	public class PhotoFolder :  Photo.IPhoto, IComparable
+	public class PhotoFolder :  Photo.IPhoto, Photo.IFolder, IComparable
 	{
 		#region ObjectConstruction
 
@@ -328,6 +328,111 @@ namespace PhotoIndex
 			{ PhotoChanged += value;}
 			remove
 			{ PhotoChanged -= value;}
+		}
+
+		#endregion
+
+		#region FolderInterface
+
+		public Photo.IFolder[] Folders
+		{
+			get
+			{
+				return m_Folders;
+			}
+		}
+		public Photo.IFile[] Files
+		{
+			get
+			{
+				return m_Files;
+			}
+		}
+		public bool IsAccessible
+		{
+			get
+			{
+				return IsReal;
+			}
+		}
+		public void Refresh()
+		{
+			Refresh(new string[0]);
+		}
+		public bool AllIndexed
+		{
+			get
+			{
+				foreach(PhotoFolder folder in m_Folders)
+					if(!folder.AllIndexed)
+						return false;
+				return IsIndexed;
+			}
+		}
+		public bool AnyIndexDirty
+		{
+			get
+			{
+				foreach(PhotoFolder folder in m_Folders)
+					if(folder.AnyIndexDirty)
+						return true;
+				return IsIndexDirty;
+			}
+		}
+		public bool AnyReadOnly
+		{
+			get
+			{
+				foreach(PhotoFolder folder in m_Folders)
+					if(folder.AnyReadOnly)
+						return true;
+				return IsReadOnly;
+			}
+		}
+
+		/// <summary>
+		/// Every value that our photos hold; setting gives each of our photos the list
+		/// </summary>
+		public string[] this[Photo.PIStringList l]
+		{
+			get
+			{
+				ArrayList values = new ArrayList();
+				foreach(PhotoFile file in m_Files)
+					foreach(string v in file[l])
+						if(!values.Contains(v))
+							values.Add(v);
+				return (string[])values.ToArray(typeof(string));
+			}
+			set
+			{
+				foreach(PhotoFile file in m_Files)
+					file[l] = value;
+			}
+		}
+
+		/// <summary>
+		/// The text that all our photos share, else empty; setting gives it to each of them
+		/// </summary>
+		public string this[Photo.PIString s]
+		{
+			get
+			{
+				string shared = null;
+				foreach(PhotoFile file in m_Files)
+				{
+					if(shared == null)
+						shared = file[s];
+					else if(shared != file[s])
+						return "";
+				}
+				return (shared == null) ? "" : shared;
+			}
+			set
+			{
+				foreach(PhotoFile file in m_Files)
+					file[s] = value;
+			}
 		}
 
 		#endregion

@@ -26,8 +26,8 @@ namespace PhotoIndex
         private System.ComponentModel.IContainer components;
 
         //Our Variables
-        public PhotoIndex.FolderData[] m_AllFolders = null;
-        public PhotoIndex.FolderData m_Folder = null;
+        public FolderData[] m_AllFolders = null;
+        public FolderData m_Folder = null;
         private int m_File = -1;
 
         public WizardForm()

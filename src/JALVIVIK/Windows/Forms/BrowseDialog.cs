@@ -50,6 +50,7 @@ namespace JALVIVIK.Windows.Forms
 	#region Eventargs
 
 	public delegate void FolderSelChangedEventHandler(object sender, FolderSelChangedEventArgs e);
+	public class FolderSelChangedEventArgs : EventArgs {}
 	#endregion
 
 	#region Flags
@@ -71,6 +72,53 @@ namespace JALVIVIK.Windows.Forms
 		BrowseForPrinter	= 0x2000,
 		IncludeFiles		= 0x4000,
 		ShowShareable		= 0x8000,
+	}
+	#endregion
+
+	#region ShellFolderBrowser
+
+	/// <summary>
+	/// Asks the user for a folder. The shell32 browse call that BrowseInfo was declared for is
+	/// a Windows DLL, so the choice is shown through Windows Forms' own FolderBrowserDialog.
+	/// </summary>
+	public class ShellFolderBrowser
+	{
+		private BrowseFlags m_BrowseFlags = BrowseFlags.ReturnOnlyFSDirs;
+		private string m_Title = "";
+		private string m_FolderPath = "";
+
+		public BrowseFlags BrowseFlags
+		{
+			get {return m_BrowseFlags;}
+			set {m_BrowseFlags = value;}
+		}
+
+		public string Title
+		{
+			get {return m_Title;}
+			set {m_Title = value;}
+		}
+
+		public string FolderPath
+		{
+			get {return m_FolderPath;}
+		}
+
+		/// <summary>
+		/// True when the user chose a folder, which FolderPath then holds.
+		/// </summary>
+		public bool ShowDialog(IWin32Window owner)
+		{
+			using (FolderBrowserDialog Dialog = new FolderBrowserDialog())
+			{
+				Dialog.Description = m_Title;
+				Dialog.ShowNewFolderButton = ((m_BrowseFlags & BrowseFlags.NoNewFolderButton) == 0);
+				if (Dialog.ShowDialog(owner) != DialogResult.OK)
+					return false;
+				m_FolderPath = Dialog.SelectedPath;
+				return true;
+			}
+		}
 	}
 	#endregion
 }
