@@ -144,9 +144,6 @@ namespace PhotoIndex
 			}
 			set 
 			{
-				// Unlike People and Places, this creates the row even for an empty value, so
-				// clearing categories on an unindexed file indexes it and raises IndexAdded.
-				this.EnsureRowExists();
 				// clear cache
 				m_Categories = null;
 				this.SetOptionStringValues("Category",value,FileData.FileDataEventArgs.ChangeTypes.Categories);

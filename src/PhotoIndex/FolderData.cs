@@ -914,6 +914,11 @@ namespace PhotoIndex
 					// Dirty the index
 					m_IsDirty = true;
 
+					// Its people, places and categories may leave the caches
+					if (CacheChanged("Person") && m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PeopleCache));
+					if (CacheChanged("Place") && m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PlacesCache));
+					if (CacheChanged("Category") && m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.CategoriesCache));
+
 					// Check to see if the photo actually exists...
 					if (!Ref.Exists)
 					{
