@@ -393,6 +393,7 @@ namespace PhotoIndex
 			this.MainPreviewBox.TabIndex = 4;
 			this.MainPreviewBox.TabStop = false;
 			this.MainPreviewBox.Text = "Image Preview";
+			this.MainPreviewBox.Resize += new System.EventHandler(this.MainPreviewBox_Resize);
 			// 
 			// MainPreviewImage
 			// 
@@ -463,6 +464,7 @@ namespace PhotoIndex
 			this.ListPlaces.Sorted = true;
 			this.ListPlaces.TabIndex = 3;
 			this.ListPlaces.DoubleClick += new System.EventHandler(this.ListPlaces_DoubleClick);
+			this.ListPlaces.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ListPlaces_KeyDown);
 			// 
 			// ListCategory
 			// 
@@ -473,6 +475,7 @@ namespace PhotoIndex
 			this.ListCategory.Sorted = true;
 			this.ListCategory.TabIndex = 4;
 			this.ListCategory.DoubleClick += new System.EventHandler(this.ListCategory_DoubleClick);
+			this.ListCategory.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ListCategory_KeyDown);
 			// 
 			// ListPeople
 			// 
@@ -483,6 +486,7 @@ namespace PhotoIndex
 			this.ListPeople.Sorted = true;
 			this.ListPeople.TabIndex = 2;
 			this.ListPeople.DoubleClick += new System.EventHandler(this.ListPeople_DoubleClick);
+			this.ListPeople.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ListPeople_KeyDown);
 			// 
 			// TextComment
 			// 
@@ -2192,9 +2196,9 @@ namespace PhotoIndex
 
 				if (SearchRoot != null)
 				{
+					m_SearchRootPath = SearchRoot.FullPath.Substring(0, SearchRoot.FullPath.Length - SearchRoot.Text.Length);
 					FolderTree.Nodes.Clear();
 					FolderTree.Nodes.Add(SearchRoot);
-					m_SearchRootPath = SearchRoot.FullPath;
 				}
 
 				foreach (TreeNode n in FolderTree.Nodes)

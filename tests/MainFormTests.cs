@@ -1,0 +1,430 @@
+/*
+ * The window and dialog jobs, driven through the real MainForm as a user runs them: menu items are
+ * clicked, and each modal dialog is answered from a timer that finds it in Application.OpenForms.
+ * The registry lives under the tests' own HOME (see PhotoIndex.Tests.runsettings).
+ */
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PhotoIndex.Tests
+{
+	public class MainFormTests : IDisposable
+	{
+		private const int FileFolder = 0, View = 1, Search = 2, Help = 3;
+		private readonly TestFolder t = new TestFolder("a.jpg", "b.jpg", "clip.mov", "Sub/c.jpg");
+		private MainForm Form;
+		private Exception DialogError;
+		private Timer Pending;
+
+		public MainFormTests()
+		{
+			Assert.Equal("/tmp/PhotoIndex.Tests.Home", Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\PhotoIndex", false);
+		}
+
+		public void Dispose()
+		{
+			if (Pending != null)
+				Pending.Dispose();
+			if (Form != null)
+				Form.Dispose();
+			t.Dispose();
+		}
+
+		#region Driving the window
+
+		private void Start(params string[] Roots)
+		{
+			RegistryKey Key = Registry.CurrentUser.CreateSubKey(@"Software\PhotoIndex\Root Folders");
+			foreach (string Root in Roots.Length == 0 ? new string[] { t.Root } : Roots)
+				Key.SetValue(Root, Root);
+			Form = new MainForm();
+			Form.Show();
+			Application.DoEvents();
+		}
+
+		private void Restart()
+		{
+			Form.Close();
+			Form.Dispose();
+			Form = new MainForm();
+			Form.Show();
+			Application.DoEvents();
+		}
+
+		private T Find<T>(Control Parent, string Name) where T : Control
+		{
+			return (T)Parent.Controls.Find(Name, true).Single();
+		}
+
+		private TreeView Tree
+		{
+			get { return Find<TreeView>(Form, "FolderTree"); }
+		}
+
+		// A node by its path from the root, e.g. "Root\Sub\c.jpg"
+		private TreeNode Node(string Path)
+		{
+			TreeNodeCollection Nodes = Tree.Nodes;
+			TreeNode n = null;
+			foreach (string Part in Path.Split('\\'))
+			{
+				n = Nodes.Cast<TreeNode>().SingleOrDefault(x => x.Text == Part);
+				if (n == null)
+					return null;
+				Nodes = n.Nodes;
+			}
+			return n;
+		}
+
+		private void Select(string Path)
+		{
+			Tree.SelectedNode = Node(Path);
+			Application.DoEvents();
+		}
+
+		private void Run(Action Action)
+		{
+			Action();
+			Application.DoEvents();
+			if (DialogError != null)
+				throw new Exception("In a dialog", DialogError);
+		}
+
+		private void Click(params int[] Items)
+		{
+			Menu.MenuItemCollection Menu = Form.Menu.MenuItems;
+			foreach (int i in Items.Take(Items.Length - 1))
+				Menu = Menu[i].MenuItems;
+			Run(() => Menu[Items.Last()].PerformClick());
+		}
+
+		private void ContextClick(string Path, int Item)
+		{
+			Select(Path);
+			Run(() => Tree.ContextMenu.MenuItems[Item].PerformClick());
+		}
+
+		// Raises a control's event as its On... method does for a user's input
+		private void Raise(Control c, string Method, EventArgs e)
+		{
+			Run(() => c.GetType().GetMethod(Method, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { e.GetType() }, null).Invoke(c, new object[] { e }));
+		}
+
+		private FileData FileAt(string Path)
+		{
+			return (FileData)Node(Path).Tag;
+		}
+
+		private void Type(string Text)
+		{
+			Find<TextBox>(Form, "TextComment").Text = Text;
+		}
+
+		// Picks or types a value in an AssistedListInput and adds it
+		private void AddTo(Control List, string Value)
+		{
+			Find<ComboBox>(List, "InputCombo").Text = Value;
+			Find<Button>(List, "Add_Button").PerformClick();
+		}
+
+		// Answers a message box with OK and keeps its text
+		private void OnMessage(Action<string> Shown)
+		{
+			OnDialog(d =>
+			{
+				Shown(MessageText(d));
+				d.DialogResult = DialogResult.OK;
+			});
+		}
+
+		// Answers the next modal dialog from a timer, inside the dialog's own message loop
+		private void OnDialog(Action<Form> Answer)
+		{
+			Timer Tick = Pending = new Timer();
+			Tick.Interval = 50;
+			Tick.Tick += delegate
+			{
+				Form d = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible);
+				if (d == null)
+					return;
+				Tick.Stop();
+				try
+				{
+					Answer(d);
+				}
+				catch (Exception e)
+				{
+					DialogError = e;
+					d.Close();
+				}
+			};
+			Tick.Start();
+		}
+
+		private static void Press(Form d, string Button)
+		{
+			d.Controls.Find(Button, true).Cast<Button>().Single().PerformClick();
+		}
+
+		// The text of a message box shown by MessageBox.Show
+		private static string MessageText(Form d)
+		{
+			return (string)d.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d);
+		}
+
+		#endregion
+
+		[Fact]
+		public void StartShowsTheRootsWithTheIconOfEachState()
+		{
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "a.jpg").Comment = "indexed";
+			TestFolder.FileOf(Folder, "b.jpg").Comment = "gone";
+			Folder.IndexSave();
+			File.Delete(t.PathOf("b.jpg"));
+			t.Add("Locked/d.jpg");
+			File.WriteAllText(t.PathOf("Locked/PhotoIndex.xml"), "<PhotoIndex />");
+			File.SetAttributes(t.PathOf("Locked/PhotoIndex.xml"), FileAttributes.ReadOnly);
+			Start();
+
+			Assert.Equal("PhotoIndex", Form.Text);
+			Assert.Equal(new string[] { "&File/Folder", "&View", "&Search", "&Help" }, Form.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
+			Assert.Equal(new string[] { "a.jpg", "b.jpg", "clip.mov", "Locked", "Sub" }, Node("Root").Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
+			Assert.Equal("c.jpg", Node(@"Root\Sub\c.jpg").Text);
+			Assert.Equal(9, Node(@"Root\a.jpg").ImageIndex);
+			Assert.Equal(11, Node(@"Root\b.jpg").ImageIndex);
+			Assert.Equal(10, Node(@"Root\clip.mov").ImageIndex);
+			Assert.Equal(0, Node("Root").ImageIndex);
+			Assert.Equal(2, Node(@"Root\Sub").ImageIndex);
+			Assert.Equal(4, Node(@"Root\Locked").ImageIndex);
+		}
+
+		[Fact]
+		public void AddRootFolderKeepsItAndRemoveRootFolderDropsIt()
+		{
+			Start();
+			using (TestFolder Other = new TestFolder("x.jpg"))
+			{
+				OnDialog(d =>
+				{
+					// Down from My Computer, through the disk that holds the temporary folder
+					TreeView Browser = d.Controls.OfType<TreeView>().Single();
+					TreeNode n = Browser.Nodes[0].Nodes.Cast<TreeNode>().Single(x => x.Text == "My Computer");
+					n.Expand();
+					n = n.Nodes.Cast<TreeNode>().First(x => { x.Expand(); return x.Nodes.Cast<TreeNode>().Any(y => y.Text == "tmp"); });
+					foreach (string Part in Other.Root.Split('/').Skip(1))
+					{
+						n.Expand();
+						n = n.Nodes.Cast<TreeNode>().Single(x => x.Text == Part);
+					}
+					Browser.SelectedNode = n;
+					d.Controls.OfType<Button>().Single(c => c.Text == "OK").PerformClick();
+				});
+				Click(View, 2);
+				Assert.Equal(2, Tree.Nodes.Count);
+				Restart();
+				Assert.Equal(2, Tree.Nodes.Count);
+				Assert.Equal(Other.Root, Registry.CurrentUser.OpenSubKey(@"Software\PhotoIndex\Root Folders").GetValue(Other.Root));
+
+				Tree.SelectedNode = Tree.Nodes.Cast<TreeNode>().Single(n => n.Tag is FolderData && ((FolderData)n.Tag).FullPath == Other.Root);
+				Click(View, 3);
+				Assert.Equal(1, Tree.Nodes.Count);
+				Restart();
+				Assert.Equal(new string[] { "Root" }, Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+			}
+		}
+
+		[Fact]
+		public void AboutShowsTheProgramsNameAndCloses()
+		{
+			Start();
+			string Shown = null;
+			OnDialog(d =>
+			{
+				Shown = string.Join(" ", d.Controls.Cast<Control>().Select(c => c.Text));
+				Press(d, "OK_Button");
+			});
+			Click(Help, 0);
+			Assert.Contains("PhotoIndex", Shown);
+			Assert.Contains("Version 1.0.0", Shown);
+		}
+
+		[Fact]
+		public void FileTypesAreKeptAndDecideTheFilesShown()
+		{
+			t.Add("e.png");
+			Start();
+			string Offered = null;
+			OnDialog(d =>
+			{
+				Offered = Find<TextBox>(d, "String").Text;
+				Find<TextBox>(d, "String").Text = "*.png";
+				Press(d, "OK_Button");
+			});
+			Click(View, 5);
+
+			Assert.Equal("*.jpg;*.mov;*.bmp;*.tif;*.gif;", Offered);
+			Assert.Equal("*.png", Registry.CurrentUser.OpenSubKey(@"Software\PhotoIndex").GetValue("FileExtensions"));
+			Assert.Equal(new string[] { "e.png", "Sub" }, Node("Root").Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
+		}
+
+		// The 3:1 photo is as large as the box allows, and keeps its shape
+		private static void AssertFits(PictureBox Preview, GroupBox Box)
+		{
+			Assert.True(Preview.Width == Box.Width - 20 || Preview.Height == Box.Height - 30);
+			Assert.InRange(Preview.Width, 1, Box.Width - 20);
+			Assert.InRange(Preview.Height, 1, Box.Height - 30);
+			Assert.Equal(Preview.Width / 3, Preview.Height, 1.0);
+		}
+
+		[Fact]
+		public void SelectingAPhotoShowsItFittedAndItsInfo()
+		{
+			using (Bitmap Big = new Bitmap(1200, 400))
+				Big.Save(t.PathOf("big.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
+			t.Add("Locked/d.jpg");
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "big.jpg").Comment = "wide";
+			TestFolder.FileOf(Folder, "big.jpg").Places = new string[] { "Rome" };
+			TestFolder.FileOf(Folder, "b.jpg").Comment = "gone";
+			Folder.IndexAndSubIndexSave();
+			File.Delete(t.PathOf("b.jpg"));
+			File.WriteAllText(t.PathOf("Locked/PhotoIndex.xml"), "<PhotoIndex />");
+			File.SetAttributes(t.PathOf("Locked/PhotoIndex.xml"), FileAttributes.ReadOnly);
+			Start();
+			PictureBox Preview = Find<PictureBox>(Form, "MainPreviewImage");
+			GroupBox Box = Find<GroupBox>(Form, "MainPreviewBox");
+
+			Select(@"Root\big.jpg");
+			Assert.Equal(new Size(1200, 400), Preview.Image.Size);
+			Assert.Equal("wide", Find<TextBox>(Form, "TextComment").Text);
+			Assert.Equal(new object[] { "Rome" }, Find<ListBox>(Form, "ListPlaces").Items.Cast<object>());
+			AssertFits(Preview, Box);
+			Form.Width += 200;
+			Application.DoEvents();
+			AssertFits(Preview, Box);
+
+			Select(@"Root\clip.mov");
+			Assert.Equal(new Size(80, 32), Preview.Image.Size);
+			Select(@"Root\b.jpg");
+			Assert.Equal(new Size(80, 32), Preview.Image.Size);
+			Assert.True(Find<TextBox>(Form, "TextComment").Enabled);
+			Select(@"Root\Locked\d.jpg");
+			Assert.False(Find<TextBox>(Form, "TextComment").Enabled);
+			Assert.False(Find<ListBox>(Form, "ListPeople").Enabled);
+		}
+
+		[Fact]
+		public void TypingACommentAndEditingAListStoreThemOnThePhoto()
+		{
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "b.jpg").People = new string[] { "Bob" };
+			Folder.IndexSave();
+			Start();
+			Select(@"Root\a.jpg");
+			Type("typed");
+			Assert.Equal("typed", FileAt(@"Root\a.jpg").Comment);
+			Assert.Equal(9, Node(@"Root\a.jpg").ImageIndex);
+
+			string[] Offered = null;
+			OnDialog(d =>
+			{
+				Offered = Find<ALI.AssistedListInput>(d, "ALIControl").ArrayOptions;
+				AddTo(d, "Bob");
+				AddTo(d, "Ann");
+				Press(d, "OK_Button");
+			});
+			Raise(Find<ListBox>(Form, "ListPeople"), "OnDoubleClick", EventArgs.Empty);
+			Assert.Equal(new string[] { "Bob" }, Offered);
+			Assert.Equal(new string[] { "Bob", "Ann" }, FileAt(@"Root\a.jpg").People);
+			Assert.Equal(new object[] { "Ann", "Bob" }, Find<ListBox>(Form, "ListPeople").Items.Cast<object>());
+
+			string[] Shown = null;
+			OnDialog(d =>
+			{
+				Shown = Find<ALI.AssistedListInput>(d, "ALIControl").ArrayData;
+				AddTo(d, "Rome");
+				Press(d, "Cancel_Button");
+			});
+			Raise(Find<ListBox>(Form, "ListPlaces"), "OnKeyDown", new KeyEventArgs(Keys.Enter));
+			Assert.NotNull(Shown);
+			Assert.Empty(FileAt(@"Root\a.jpg").Places);
+
+			OnDialog(d =>
+			{
+				AddTo(d, "Trip");
+				Press(d, "OK_Button");
+			});
+			Raise(Find<ListBox>(Form, "ListCategory"), "OnKeyDown", new KeyEventArgs(Keys.Enter));
+			Assert.Equal(new string[] { "Trip" }, FileAt(@"Root\a.jpg").Categories);
+		}
+
+		[Fact]
+		public void SaveDataAndClosingWriteTheIndexThatTheNextStartShows()
+		{
+			Start();
+			Select(@"Root\a.jpg");
+			Type("one");
+			Click(FileFolder, 4);
+			Assert.True(File.Exists(t.PathOf("PhotoIndex.xml")));
+			Select(@"Root\Sub\c.jpg");
+			Type("two");
+			ContextClick(@"Root\Sub", 4);
+			Assert.True(File.Exists(t.PathOf("Sub/PhotoIndex.xml")));
+			Select(@"Root\b.jpg");
+			Type("three");
+
+			Restart();
+			Select(@"Root\b.jpg");
+			Assert.Equal("three", Find<TextBox>(Form, "TextComment").Text);
+			Assert.Equal(9, Node(@"Root\b.jpg").ImageIndex);
+			Assert.Equal("two", FileAt(@"Root\Sub\c.jpg").Comment);
+		}
+
+		// Edits the selected node's label as the user does after Rename
+		private void EditLabel(string Path, string Label)
+		{
+			Run(() =>
+			{
+				Tree.Controls.OfType<TextBox>().Single(c => c.Visible).Text = Label;
+				Node(Path).EndEdit(false);
+			});
+		}
+
+		[Fact]
+		public void RenameChangesTheNameOnDiskAndInTheTree()
+		{
+			Start();
+			Select(@"Root\a.jpg");
+			Type("beach");
+			Click(FileFolder, 2);
+			EditLabel(@"Root\a.jpg", "beach.jpg");
+			Assert.True(File.Exists(t.PathOf("beach.jpg")));
+			Assert.Equal("beach", FileAt(@"Root\beach.jpg").Comment);
+			Assert.Null(Node(@"Root\a.jpg"));
+
+			ContextClick(@"Root\Sub", 2);
+			EditLabel(@"Root\Sub", "Moved");
+			Assert.True(Directory.Exists(t.PathOf("Moved")));
+			Assert.NotNull(Node(@"Root\Moved\c.jpg"));
+
+			string Shown = null;
+			OnMessage(m => Shown = m);
+			Select(@"Root\b.jpg");
+			Click(FileFolder, 2);
+			EditLabel(@"Root\b.jpg", "");
+			Assert.Equal("Error: Name must not be empty", Shown);
+			Node(@"Root\b.jpg").EndEdit(true);
+			Assert.True(File.Exists(t.PathOf("b.jpg")));
+		}
+	}
+}
