@@ -426,5 +426,222 @@ namespace PhotoIndex.Tests
 			Node(@"Root\b.jpg").EndEdit(true);
 			Assert.True(File.Exists(t.PathOf("b.jpg")));
 		}
+
+		[Fact]
+		public void DeleteInfoUnindexesAPhotoOrAfterConfirmingAFolder()
+		{
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "a.jpg").Comment = "one";
+			TestFolder.FileOf(Folder, "b.jpg").People = new string[] { "Bob" };
+			Folder.IndexSave();
+			Start();
+			Select(@"Root\a.jpg");
+			Click(FileFolder, 3);
+			Assert.Equal(10, Node(@"Root\a.jpg").ImageIndex);
+			Assert.False(FileAt(@"Root\a.jpg").IsIndexed);
+
+			string Asked = null;
+			OnDialog(d =>
+			{
+				Asked = MessageText(d);
+				d.DialogResult = DialogResult.Yes;
+			});
+			ContextClick("Root", 3);
+			Assert.Equal("Are you sure you wish to delete all information on files in this folder?", Asked);
+			Assert.False(File.Exists(t.PathOf("PhotoIndex.xml")));
+			Assert.Equal(10, Node(@"Root\b.jpg").ImageIndex);
+		}
+
+		[Fact]
+		public void CopyPutsTheLocationOrTheImageOnTheClipboard()
+		{
+			Start();
+			Select(@"Root\a.jpg");
+			Click(FileFolder, 6);
+			Assert.Equal(t.PathOf("a.jpg"), Clipboard.GetText());
+			ContextClick(@"Root\Sub", 6);
+			Assert.Equal(t.PathOf("Sub"), Clipboard.GetText());
+			ContextClick(@"Root\a.jpg", 7);
+			// Mono reads back no image that it put on the clipboard, so another X client asks for it
+			System.Diagnostics.Process Client = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xclip", "-selection clipboard -t TARGETS -o") { UseShellExecute = false, RedirectStandardOutput = true });
+			while (!Client.HasExited)
+				Application.DoEvents();
+			Assert.Contains("PIXMAP", Client.StandardOutput.ReadToEnd());
+		}
+
+		[Fact]
+		public void OpenHandsTheItemToTheOpenerOrSaysItCouldNot()
+		{
+			// This machine has no desktop opener, so each way of opening fails and says so
+			Start();
+			string Shown = null;
+			Select(@"Root\a.jpg");
+			OnMessage(m => Shown = m);
+			Click(FileFolder, 0);
+			Assert.Equal("Could not open item", Shown);
+
+			Shown = null;
+			OnMessage(m => Shown = m);
+			Raise(Tree, "OnDoubleClick", EventArgs.Empty);
+			Assert.Equal("Could not open item", Shown);
+
+			Shown = null;
+			OnMessage(m => Shown = m);
+			Raise(Find<PictureBox>(Form, "MainPreviewImage"), "OnDoubleClick", EventArgs.Empty);
+			Assert.Equal("Could not open item", Shown);
+		}
+
+		[Fact]
+		public void IndexFolderStepsThroughThePhotosAndSavesOnFinish()
+		{
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "a.jpg").Comment = "first";
+			TestFolder.FileOf(Folder, "a.jpg").People = new string[] { "Ann" };
+			Folder.IndexSave();
+			Start();
+			string[] Titles = new string[3];
+			OnDialog(d =>
+			{
+				Titles[0] = d.Text;
+				Press(d, "Forward_Button");
+				Press(d, "Copy_Button");
+				Press(d, "Forward_Button");
+				Titles[1] = d.Text;
+				Find<TextBox>(d, "CommentText").Text = "movie";
+				AddTo(Find<ALI.AssistedListInput>(d, "PlacesALI"), "Rome");
+				Press(d, "Back_Button");
+				Titles[2] = d.Text;
+				Press(d, "Finish_Button");
+			});
+			ContextClick("Root", 9);
+
+			Assert.Equal(new string[] { "Index Folder Wizard: a.jpg", "Index Folder Wizard: clip.mov", "Index Folder Wizard: b.jpg" }, Titles);
+			Folder = t.Load("*.jpg", "*.mov");
+			Assert.Equal("first", TestFolder.FileOf(Folder, "b.jpg").Comment);
+			Assert.Equal(new string[] { "Ann" }, TestFolder.FileOf(Folder, "b.jpg").People);
+			Assert.Equal("movie", TestFolder.FileOf(Folder, "clip.mov").Comment);
+			Assert.Equal(new string[] { "Rome" }, TestFolder.FileOf(Folder, "clip.mov").Places);
+		}
+
+		[Fact]
+		public void SequenceNamesRenumbersTheFolderPhotos()
+		{
+			Start();
+			string Offered = null;
+			OnDialog(d =>
+			{
+				Offered = Find<TextBox>(d, "String").Text;
+				Press(d, "OK_Button");
+			});
+			ContextClick(@"Root\Sub", 10);
+			Assert.Equal("Sub_", Offered);
+			Assert.NotNull(Node(@"Root\Sub\Sub_0000.jpg"));
+
+			Select("Root");
+			Click(FileFolder, 10);
+			Assert.Equal(new string[] { "Picture_0000.jpg", "Picture_0001.jpg", "Picture_0002.mov" },
+				Directory.GetFiles(t.Root).Select(Path.GetFileName).OrderBy(n => n));
+			Assert.NotNull(Node(@"Root\Picture_0002.mov"));
+		}
+
+		// Runs a search that asks for the person, or for any photo when it is null
+		private void SearchFor(string Person, params int[] Item)
+		{
+			OnDialog(d =>
+			{
+				if (Person != null)
+					AddTo(Find<ALI.AssistedListInput>(d, "PeopleALI"), Person);
+				Press(d, "OK_Button");
+			});
+			Click(Item);
+		}
+
+		private string[] Shown(TreeNodeCollection Nodes)
+		{
+			return Nodes.Cast<TreeNode>().SelectMany(n => new string[] { n.FullPath }.Concat(Shown(n.Nodes))).OrderBy(n => n).ToArray();
+		}
+
+		[Fact]
+		public void SearchLeavesTheMatchingPhotosUntilItIsCancelled()
+		{
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "a.jpg").People = new string[] { "Ann" };
+			TestFolder.FileOf(Folder, "b.jpg").People = new string[] { "Bob" };
+			TestFolder.FileOf(Folder.SubFolders[0], "c.jpg").People = new string[] { "Ann" };
+			Folder.IndexAndSubIndexSave();
+			File.Delete(t.PathOf("b.jpg"));
+			Start();
+
+			SearchFor("Ann", Search, 0);
+			Assert.Equal(new string[] { "Root", @"Root\a.jpg", @"Root\Sub", @"Root\Sub\c.jpg" }, Shown(Tree.Nodes));
+			Assert.Equal("PhotoIndex - Search Result", Form.Text);
+			Click(Search, 3);
+			Assert.Equal("PhotoIndex", Form.Text);
+			Assert.Equal(6, Shown(Tree.Nodes).Length);
+
+			Click(Search, 2);
+			Assert.Equal(new string[] { "Root", @"Root\b.jpg", @"Root\clip.mov" }, Shown(Tree.Nodes));
+			Click(Search, 3);
+		}
+
+		[Fact]
+		public void SearchCurrentShowsTheFolderAsItsRootAndFollowsItsChanges()
+		{
+			t.Add("Sub/e.jpg");
+			Start();
+			Select(@"Root\Sub");
+			SearchFor(null, Search, 1);
+			Assert.Equal(new string[] { "Sub", @"Sub\c.jpg", @"Sub\e.jpg" }, Shown(Tree.Nodes));
+
+			Select(@"Sub\e.jpg");
+			Type("first");
+			Assert.Equal(9, Node(@"Sub\e.jpg").ImageIndex);
+			t.Add("Sub/f.jpg");
+			ContextClick("Sub", 1);
+			Assert.NotNull(Node(@"Sub\f.jpg"));
+		}
+
+		// Replaces a value through the Replace dialog, and keeps what the dialog offered and said
+		private void Replace(string Original, string New, out object[] Offered, out string Said, params int[] Item)
+		{
+			object[] o = null;
+			string m = null;
+			OnDialog(d =>
+			{
+				ComboBox Select = Find<ComboBox>(d, "ReplaceSelect");
+				o = Select.Items.Cast<object>().ToArray();
+				Select.SelectedItem = Original;
+				Find<TextBox>(d, "WithText").Text = New;
+				OnMessage(Text => m = Text);
+				Press(d, "OK_Button");
+			});
+			Click(Item);
+			Offered = o;
+			Said = m;
+		}
+
+		[Fact]
+		public void ReplaceChangesTheValueInAllRootsOrTheSelectedFolder()
+		{
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "a.jpg").Places = new string[] { "Rome" };
+			TestFolder.FileOf(Folder.SubFolders[0], "c.jpg").Places = new string[] { "Rome", "Oslo" };
+			TestFolder.FileOf(Folder.SubFolders[0], "c.jpg").People = new string[] { "Ann" };
+			Folder.IndexAndSubIndexSave();
+			Start();
+			object[] Offered;
+			string Said;
+
+			Replace("Rome", "Roma", out Offered, out Said, Search, 5, 1);
+			Assert.Equal(new object[] { "Oslo", "Rome" }, Offered);
+			Assert.Equal("2 Instances Replaced", Said);
+			Assert.Equal(new string[] { "Roma" }, TestFolder.FileOf(t.Load(), "a.jpg").Places);
+
+			Select(@"Root\Sub");
+			Replace("Ann", "Anna", out Offered, out Said, Search, 6, 0);
+			Assert.Equal(new object[] { "Ann" }, Offered);
+			Assert.Equal("1 Instances Replaced", Said);
+			Assert.Equal(new string[] { "Anna" }, TestFolder.FileOf(t.Load().SubFolders[0], "c.jpg").People);
+		}
 	}
 }
