@@ -99,22 +99,29 @@ namespace PhotoIndex.Tests
 				throw new Exception("In a dialog", DialogError);
 		}
 
+		// Opens the menu as the user does, so its Popup handler sets which items are enabled
 		private void Click(params int[] Items)
 		{
-			Menu.MenuItemCollection Menu = Form.Menu.MenuItems;
-			foreach (int i in Items.Take(Items.Length - 1))
-				Menu = Menu[i].MenuItems;
-			Run(() => Menu[Items.Last()].PerformClick());
+			MenuItem Item = Form.Menu.MenuItems[Items[0]];
+			foreach (int i in Items.Skip(1))
+			{
+				Raise(Item, "OnPopup", EventArgs.Empty);
+				Item = Item.MenuItems[i];
+			}
+			Assert.True(Item.Enabled, Item.Text + " is disabled");
+			Run(() => Item.PerformClick());
 		}
 
 		private void ContextClick(string Path, int Item)
 		{
 			Select(Path);
+			Raise(Tree.ContextMenu, "OnPopup", EventArgs.Empty);
+			Assert.True(Tree.ContextMenu.MenuItems[Item].Enabled, Tree.ContextMenu.MenuItems[Item].Text + " is disabled");
 			Run(() => Tree.ContextMenu.MenuItems[Item].PerformClick());
 		}
 
-		// Raises a control's event as its On... method does for a user's input
-		private void Raise(Control c, string Method, EventArgs e)
+		// Raises an event as its On... method does for a user's input
+		private void Raise(object c, string Method, EventArgs e)
 		{
 			Run(() => c.GetType().GetMethod(Method, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { e.GetType() }, null).Invoke(c, new object[] { e }));
 		}
@@ -374,6 +381,7 @@ namespace PhotoIndex.Tests
 			Start();
 			Select(@"Root\a.jpg");
 			Type("one");
+			Select("Root");
 			Click(FileFolder, 4);
 			Assert.True(File.Exists(t.PathOf("PhotoIndex.xml")));
 			Select(@"Root\Sub\c.jpg");
