@@ -131,16 +131,16 @@ namespace PhotoIndex
 
 		private PhotoIndex.PhotoRow EnsureRow()
 		{
-			if(Row == null)
-				m_PhotoIndex.Photo.AddPhotoRow(Name, "");
-			return Row;
+			PhotoIndex.PhotoRow r = Row;
+			return (r != null) ? r : m_PhotoIndex.Photo.AddPhotoRow(Name, "");
 		}
 
 		public string this[Photo.PIString s]
 		{
 			get
 			{
-				return (Row == null) ? "" : Row[s.ToString()].ToString();
+				PhotoIndex.PhotoRow r = Row;
+				return (r == null) ? "" : r[s.ToString()].ToString();
 			}
 			set
 			{
@@ -153,9 +153,10 @@ namespace PhotoIndex
 		{
 			get
 			{
-				if(Row == null)
+				PhotoIndex.PhotoRow r = Row;
+				if(r == null)
 					return new string[0];
-				DataRow[] rows = Row.GetChildRows("Photo_" + l);
+				DataRow[] rows = r.GetChildRows("Photo_" + l);
 				string[] values = new string[rows.Length];
 				for(int i = 0; i < rows.Length; i++)
 					values[i] = rows[i][l + "_Column"].ToString();
