@@ -65,9 +65,9 @@ namespace ALI
 			// 
 			this.HeadingLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.HeadingLabel.Location = new System.Drawing.Point(8, 0);
+			this.HeadingLabel.Location = new System.Drawing.Point(16, 0);
 			this.HeadingLabel.Name = "HeadingLabel";
-			this.HeadingLabel.Size = new System.Drawing.Size(144, 16);
+			this.HeadingLabel.Size = new System.Drawing.Size(128, 16);
 			this.HeadingLabel.TabIndex = 0;
 			this.HeadingLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
@@ -75,16 +75,16 @@ namespace ALI
 			// 
 			this.InputCombo.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.InputCombo.Location = new System.Drawing.Point(8, 20);
+			this.InputCombo.Location = new System.Drawing.Point(16, 20);
 			this.InputCombo.Name = "InputCombo";
-			this.InputCombo.Size = new System.Drawing.Size(96, 21);
+			this.InputCombo.Size = new System.Drawing.Size(80, 21);
 			this.InputCombo.Sorted = true;
 			this.InputCombo.TabIndex = 1;
 			// 
 			// Add_Button
 			// 
 			this.Add_Button.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-			this.Add_Button.Location = new System.Drawing.Point(108, 19);
+			this.Add_Button.Location = new System.Drawing.Point(100, 19);
 			this.Add_Button.Name = "Add_Button";
 			this.Add_Button.Size = new System.Drawing.Size(44, 23);
 			this.Add_Button.TabIndex = 2;
@@ -97,18 +97,18 @@ namespace ALI
 				| System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.DataList.IntegralHeight = false;
-			this.DataList.Location = new System.Drawing.Point(8, 48);
+			this.DataList.Location = new System.Drawing.Point(16, 48);
 			this.DataList.Name = "DataList";
-			this.DataList.Size = new System.Drawing.Size(144, 140);
+			this.DataList.Size = new System.Drawing.Size(128, 140);
 			this.DataList.TabIndex = 3;
 			// 
 			// Remove_Button
 			// 
 			this.Remove_Button.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.Remove_Button.Location = new System.Drawing.Point(8, 194);
+			this.Remove_Button.Location = new System.Drawing.Point(16, 194);
 			this.Remove_Button.Name = "Remove_Button";
-			this.Remove_Button.Size = new System.Drawing.Size(144, 23);
+			this.Remove_Button.Size = new System.Drawing.Size(128, 23);
 			this.Remove_Button.TabIndex = 4;
 			this.Remove_Button.Text = "&Remove";
 			this.Remove_Button.Click += new System.EventHandler(this.Remove_Button_Click);
