@@ -225,7 +225,7 @@ namespace PhotoIndex.Tests
 		[Fact]
 		public void RenamingAFolderMovesItAndItsIndex()
 		{
-			using (TestFolder t = new TestFolder("Sub/c.jpg"))
+			using (TestFolder t = new TestFolder("Sub/c.jpg", "Sub/Deep/d.jpg"))
 			{
 				FolderData Root = t.Load();
 				FolderData Sub = Root.SubFolders[0];
@@ -238,6 +238,13 @@ namespace PhotoIndex.Tests
 				Sub.IndexSave();
 				Assert.True(File.Exists(t.PathOf("Moved/PhotoIndex.xml")));
 				Assert.Equal("Hill", TestFolder.FileOf(t.Load().SubFolders[0], "c.jpg").Comment);
+
+				// Its subfolders moved with it
+				FileData d = TestFolder.FileOf(Sub.SubFolders[0], "d.jpg");
+				Assert.True(d.Exists);
+				d.Comment = "Deep";
+				Root.IndexAndSubIndexSave();
+				Assert.True(File.Exists(t.PathOf("Moved/Deep/PhotoIndex.xml")));
 			}
 		}
 

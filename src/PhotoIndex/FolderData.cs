@@ -157,12 +157,25 @@ namespace PhotoIndex
 						if (m_XMLFile[m_XMLFile.Length - 1] != '\\')
 							m_XMLFile += '\\';
 						m_XMLFile += "PhotoIndex.xml";
+
+						// The subfolders moved with it
+						foreach(FolderData Folder in m_SubFolders)
+							Folder.ParentMoved();
 					if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderName, OldName));
 				} // End of if
 
 			} // End of set
 
 		} // End of property
+
+		// Points this folder and its subfolders at their place under the renamed parent
+		private void ParentMoved()
+		{
+			m_Folder = new DirectoryInfo(m_ParentFolder.FullPath + Path.DirectorySeparatorChar + m_Folder.Name);
+			m_XMLFile = m_Folder.FullName + '\\' + "PhotoIndex.xml";
+			foreach(FolderData Folder in m_SubFolders)
+				Folder.ParentMoved();
+		}
 
 		// Shows whether this folder's xml data file has been made
 		public bool		IsIndexed
