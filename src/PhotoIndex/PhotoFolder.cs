@@ -53,6 +53,8 @@ namespace PhotoIndex
 
 			//Then update my knowledge of the local state from disk
 			RefreshLocalState();
+			if(!m_DirectoryInfo.Exists)
+				return;
 			RefreshDatabaseState();
 			RefreshFileList(FileExtensions);
 		}
@@ -139,7 +141,7 @@ namespace PhotoIndex
 		{
 			get
 			{
-				return this.Path + "\\PhotoIndex.xml";
+				return this.FullPath + "\\PhotoIndex.xml";
 			}
 		}
 		//Information that we can get from disk
