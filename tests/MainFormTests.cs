@@ -651,5 +651,19 @@ namespace PhotoIndex.Tests
 			Assert.Equal("1 Instances Replaced", Said);
 			Assert.Equal(new string[] { "Anna" }, TestFolder.FileOf(t.Load().SubFolders[0], "c.jpg").People);
 		}
+
+		[Fact]
+		public void ReplaceDialogGivenNewOptionsWaitsForANewChoice()
+		{
+			using (ReplaceForm f = new ReplaceForm())
+			{
+				f.ReplaceOptions = new string[] { "Ann" };
+				Find<ComboBox>(f, "ReplaceSelect").SelectedIndex = 0;
+				Find<TextBox>(f, "WithText").Text = "Anna";
+				Assert.True(Find<Button>(f, "OK_Button").Enabled);
+				f.ReplaceOptions = new string[] { "Bob" };
+				Assert.False(Find<Button>(f, "OK_Button").Enabled);
+			}
+		}
 	}
 }

@@ -2,8 +2,9 @@
  * Shows a dialog whose drop-down the caller fills through ReplaceOptions, with an optional caption
  * set through HeadingText. After an OK result the caller reads ReplacementOriginal and
  * ReplacementValue. OK stays disabled until a value is chosen and the replacement text is
- * non-empty. UpdateOKButton recomputes this at construction, on every text change and on each
- * committed selection. The drop-down is a fixed list, so only the supplied options can be chosen.
+ * non-empty. UpdateOKButton recomputes this at construction, on every text change, on each
+ * committed selection and when the options are set. The drop-down is a fixed list, so only the
+ * supplied options can be chosen.
  */
 using System;
 using System.Drawing;
@@ -205,9 +206,11 @@ namespace PhotoIndex
 			set
 			{
 				// Clearing first means a second assignment replaces the options instead of
-				// appending to them, and any earlier selection is dropped with them.
+				// appending to them, and any earlier selection is dropped with them, so OK is
+				// disabled again until a new one is chosen.
 				ReplaceSelect.Items.Clear();
 				ReplaceSelect.Items.AddRange(value);
+				UpdateOKButton();
 			}
 		}
 		/// <summary>

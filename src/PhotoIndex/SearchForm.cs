@@ -270,10 +270,13 @@ namespace PhotoIndex
 			{
 				// The mode lists must be filled before SelectedItem is set below, because a
 				// ComboBox given a SelectedItem that is not among its Items is left with no
-				// selection.
+				// selection. They are cleared first, so a second assignment lists each mode once.
 				Object[] Items = new Object[] { FileData.Description.MatchType.All,
 												  FileData.Description.MatchType.Any,
 												  FileData.Description.MatchType.Exact};
+				PeopleMode.Items.Clear();
+				PlacesMode.Items.Clear();
+				CategoriesMode.Items.Clear();
 				PeopleMode.Items.AddRange(Items);
 				PlacesMode.Items.AddRange(Items);
 				CategoriesMode.Items.AddRange(Items);

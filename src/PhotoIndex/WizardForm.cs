@@ -229,6 +229,7 @@ namespace PhotoIndex
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Load += new System.EventHandler(this.WizardForm_Load);
+			this.Closed += new System.EventHandler(this.WizardForm_Closed);
 			this.PreviewGroupBox.ResumeLayout(false);
 			this.CommentGroupBox.ResumeLayout(false);
 			this.ResumeLayout(false);
@@ -326,6 +327,16 @@ namespace PhotoIndex
 
             m_Folder.IndexSave();
             this.Close();
+        }
+
+        private void WizardForm_Closed(object sender, System.EventArgs e)
+        {
+            // Closed without Finish, the preview still holds its image and file
+            if (PreviewPictureBox.Image != null)
+            {
+                this.PreviewPictureBox.Image.Dispose();
+                this.PreviewPictureBox.Image = null;
+            }
         }
 
         private void Forward_Button_Click(object sender, System.EventArgs e)
