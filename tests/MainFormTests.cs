@@ -218,9 +218,15 @@ namespace PhotoIndex.Tests
 		[Fact]
 		public void AddRootFolderKeepsItAndRemoveRootFolderDropsIt()
 		{
+			FolderData Folder = t.Load();
+			TestFolder.FileOf(Folder, "a.jpg").People = new string[] { "Ann" };
+			Folder.IndexSave();
 			Start();
-			using (TestFolder Other = new TestFolder("x.jpg"))
+			using (TestFolder Other = new TestFolder("x.jpg", "y.jpg"))
 			{
+				Folder = Other.Load();
+				TestFolder.FileOf(Folder, "x.jpg").People = new string[] { "Xena" };
+				Folder.IndexSave();
 				OnDialog(d =>
 				{
 					// Down from My Computer, through the disk that holds the temporary folder
@@ -242,11 +248,29 @@ namespace PhotoIndex.Tests
 				Assert.Equal(2, Tree.Nodes.Count);
 				Assert.Equal(Other.Root, Registry.CurrentUser.OpenSubKey(@"Software\PhotoIndex\Root Folders").GetValue(Other.Root));
 
-				Tree.SelectedNode = Tree.Nodes.Cast<TreeNode>().Single(n => n.Tag is FolderData && ((FolderData)n.Tag).FullPath == Other.Root);
+				// Both roots are named Root: a photo gone from the second one leaves its tree
+				FolderData Second = (FolderData)Tree.Nodes[1].Tag;
+				FileData Gone = Second.Files.First(f => !f.IsIndexed);
+				File.Delete(Gone.FilePath);
+				Tree.SelectedNode = Tree.Nodes[1];
+				Click(FileFolder, 1);
+				Assert.DoesNotContain(Gone.Name, Tree.Nodes[1].Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+				// and the second one goes, from the registry and from the jobs
+				FolderData Kept = (FolderData)Tree.Nodes[0].Tag;
+				Tree.SelectedNode = Tree.Nodes[1];
 				Click(View, 3);
 				Assert.Equal(1, Tree.Nodes.Count);
+				object[] Offered = null;
+				OnDialog(d =>
+				{
+					Offered = Find<ComboBox>(d, "ReplaceSelect").Items.Cast<object>().ToArray();
+					Press(d, "Cancel_Button");
+				});
+				Click(Search, 5, 0);
+				Assert.Equal(Kept.GetAllPeople(), Offered.Cast<string>());
 				Restart();
-				Assert.Equal(new string[] { "Root" }, Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+				Assert.Equal(new string[] { Kept.FullPath }, Tree.Nodes.Cast<TreeNode>().Select(n => ((FolderData)n.Tag).FullPath));
 			}
 		}
 
@@ -270,6 +294,8 @@ namespace PhotoIndex.Tests
 		{
 			t.Add("e.png");
 			Start();
+			Select(@"Root\Sub");
+			SearchFor(null, Search, 1);
 			string Offered = null;
 			OnDialog(d =>
 			{
@@ -282,6 +308,11 @@ namespace PhotoIndex.Tests
 			Assert.Equal("*.jpg;*.mov;*.bmp;*.tif;*.gif;", Offered);
 			Assert.Equal("*.png", Registry.CurrentUser.OpenSubKey(@"Software\PhotoIndex").GetValue("FileExtensions"));
 			Assert.Equal(new string[] { "e.png", "Sub" }, Node("Root").Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
+			// The whole tree is back, so the search is over
+			Assert.Equal("PhotoIndex", Form.Text);
+			Select(@"Root\e.png");
+			Type("typed");
+			Assert.Equal(9, Node(@"Root\e.png").ImageIndex);
 		}
 
 		// The 3:1 photo is as large as the box allows, and keeps its shape
@@ -469,6 +500,10 @@ namespace PhotoIndex.Tests
 			Assert.Equal(t.PathOf("a.jpg"), Clipboard.GetText());
 			ContextClick(@"Root\Sub", 6);
 			Assert.Equal(t.PathOf("Sub"), Clipboard.GetText());
+			string Shown = null;
+			OnMessage(m => Shown = m);
+			ContextClick(@"Root\clip.mov", 7);
+			Assert.Equal("Could not copy image", Shown);
 			ContextClick(@"Root\a.jpg", 7);
 			// Mono reads back no image that it put on the clipboard, so another X client asks for it
 			System.Diagnostics.Process Client = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xclip", "-selection clipboard -t TARGETS -o") { UseShellExecute = false, RedirectStandardOutput = true });
@@ -545,11 +580,22 @@ namespace PhotoIndex.Tests
 			Assert.Equal("Sub_", Offered);
 			Assert.NotNull(Node(@"Root\Sub\Sub_0000.jpg"));
 
+			// From the top menu too, only on a folder
+			Select(@"Root\a.jpg");
+			Raise(Form.Menu.MenuItems[FileFolder], "OnPopup", EventArgs.Empty);
+			Assert.False(Form.Menu.MenuItems[FileFolder].MenuItems[10].Enabled);
 			Select("Root");
+			OnDialog(d =>
+			{
+				Offered = Find<TextBox>(d, "String").Text;
+				Find<TextBox>(d, "String").Text = "Pic_";
+				Press(d, "OK_Button");
+			});
 			Click(FileFolder, 10);
-			Assert.Equal(new string[] { "Picture_0000.jpg", "Picture_0001.jpg", "Picture_0002.mov" },
+			Assert.Equal("Root_", Offered);
+			Assert.Equal(new string[] { "Pic_0000.jpg", "Pic_0001.jpg", "Pic_0002.mov" },
 				Directory.GetFiles(t.Root).Select(Path.GetFileName).OrderBy(n => n));
-			Assert.NotNull(Node(@"Root\Picture_0002.mov"));
+			Assert.NotNull(Node(@"Root\Pic_0002.mov"));
 		}
 
 		// Runs a search that asks for the person, or for any photo when it is null

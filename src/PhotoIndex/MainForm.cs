@@ -968,13 +968,13 @@ namespace PhotoIndex
 			}
 		}
 
-		private void DeleteRootFolderFromRegistry(string RootName)
+		private void DeleteRootFolderFromRegistry(string RootPath)
 		{
 			FolderData folder = null;
 			
 			foreach(FolderData e in m_Folders)
 			{
-				if ((folder == null) && (e.Name == RootName))
+				if ((folder == null) && (e.FullPath == RootPath))
 				{
 					folder = e;
 				}
@@ -1081,7 +1081,12 @@ namespace PhotoIndex
 					}
 					else
 					{
-						return GetMatchingTreeNode(remain, n.Nodes);
+						// Roots may share a name, so the rest is looked for under each of them
+						TreeNode found = GetMatchingTreeNode(remain, n.Nodes);
+						if (found != null)
+						{
+							return found;
+						}
 					}
 				}
 			}
@@ -1516,7 +1521,18 @@ namespace PhotoIndex
 					if (!IsReadOnly(n))
 					{
 						TopMenu_FileFolder_Rename.Enabled		= true;
-						TopMenu_FileFolder_SequenceNames.Enabled= true;
+					}
+				}
+
+				if (IsRealFolder(n) && !IsReadOnly(n))
+				{
+					TopMenu_FileFolder_SequenceNames.Enabled = true;
+					foreach (TreeNode tn in n.Nodes)
+					{
+						if (!(IsFolder(tn) || IsRealFile(tn)))
+						{
+							TopMenu_FileFolder_SequenceNames.Enabled = false;
+						}
 					}
 				}
 				
@@ -1580,7 +1596,7 @@ namespace PhotoIndex
 
 		private void TopMenu_FileFolder_SequenceNames_Click(object sender, System.EventArgs e)
 		{
-			GetMatchingFolderData(FolderTree.SelectedNode).SequenceFiles("Picture_", false);
+			Sequence(FolderTree.SelectedNode);
 		}
 		
 		private void TopMenu_FileFolder_Save_Click(object sender, System.EventArgs e)
@@ -1657,8 +1673,10 @@ namespace PhotoIndex
 
 		private void TopMenu_View_RemoveRoot_Click(object sender, System.EventArgs e)
 		{
-			DeleteRootFolderFromRegistry(FolderTree.SelectedNode.Text);
+			DeleteRootFolderFromRegistry(GetMatchingFolderData(FolderTree.SelectedNode).FullPath);
 			FolderTree.Nodes.Remove(FolderTree.SelectedNode);
+			LoadFolders();
+			InitialiseFolderTree();
 
 		}
 
@@ -1666,7 +1684,7 @@ namespace PhotoIndex
 		{
 			EditExtensions();
 			LoadFolders();
-			InitialiseFolderTree();
+			SearchCancel();
 		}
 
 		private void TopMenu_Search_Current_Click(object sender, System.EventArgs e)
@@ -2119,8 +2137,17 @@ namespace PhotoIndex
 
 			if (file != null && file.Exists)
 			{
-				Image i = file.GetImage();
-				Clipboard.SetDataObject(i, true);
+				try
+				{
+					// The clipboard gets a copy, so the loaded image and its file can be released
+					Image i = file.GetImage();
+					Clipboard.SetDataObject(new Bitmap(i), true);
+					i.Dispose();
+				}
+				catch
+				{
+					MessageBox.Show(this, "Could not copy image", "PhotoIndex", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
 			}
 		}
 
@@ -2206,9 +2233,9 @@ namespace PhotoIndex
 					SearchTreeNodes(n, d);
 					n.Expand();
 				}
+
+				this.Text = "PhotoIndex - Search Result";
 			}
-			
-			this.Text = "PhotoIndex - Search Result";
 		}
 
 		private void SearchMissing()
