@@ -51,10 +51,10 @@ namespace PhotoIndex
 		private System.Windows.Forms.MenuItem TopMenu_Search_All;
 		private System.Windows.Forms.MenuItem TopMenu_Search_Current;
 		private System.Windows.Forms.MenuItem TopMenu_Search_Cancel;
-		private System.Windows.Forms.MenuItem TopMenu_Search_GolbalReplace;
-		private System.Windows.Forms.MenuItem TopMenu_Search_GolbalReplace_Person;
-		private System.Windows.Forms.MenuItem TopMenu_Search_GolbalReplace_Place;
-		private System.Windows.Forms.MenuItem TopMenu_Search_GolbalReplace_Category;
+		private System.Windows.Forms.MenuItem TopMenu_Search_GlobalReplace;
+		private System.Windows.Forms.MenuItem TopMenu_Search_GlobalReplace_Person;
+		private System.Windows.Forms.MenuItem TopMenu_Search_GlobalReplace_Place;
+		private System.Windows.Forms.MenuItem TopMenu_Search_GlobalReplace_Category;
 		private System.Windows.Forms.MenuItem TopMenu_Search_LocalReplace;
 		private System.Windows.Forms.MenuItem TopMenu_Search_LocalReplace_Person;
 		private System.Windows.Forms.MenuItem TopMenu_Search_LocalReplace_Place;
@@ -196,10 +196,10 @@ namespace PhotoIndex
 			this.TopMenu_Search_Missing = new System.Windows.Forms.MenuItem();
 			this.TopMenu_Search_Cancel = new System.Windows.Forms.MenuItem();
 			this.TopMenu_Search_Sep1 = new System.Windows.Forms.MenuItem();
-			this.TopMenu_Search_GolbalReplace = new System.Windows.Forms.MenuItem();
-			this.TopMenu_Search_GolbalReplace_Person = new System.Windows.Forms.MenuItem();
-			this.TopMenu_Search_GolbalReplace_Place = new System.Windows.Forms.MenuItem();
-			this.TopMenu_Search_GolbalReplace_Category = new System.Windows.Forms.MenuItem();
+			this.TopMenu_Search_GlobalReplace = new System.Windows.Forms.MenuItem();
+			this.TopMenu_Search_GlobalReplace_Person = new System.Windows.Forms.MenuItem();
+			this.TopMenu_Search_GlobalReplace_Place = new System.Windows.Forms.MenuItem();
+			this.TopMenu_Search_GlobalReplace_Category = new System.Windows.Forms.MenuItem();
 			this.TopMenu_Search_LocalReplace = new System.Windows.Forms.MenuItem();
 			this.TopMenu_Search_LocalReplace_Person = new System.Windows.Forms.MenuItem();
 			this.TopMenu_Search_LocalReplace_Place = new System.Windows.Forms.MenuItem();
@@ -643,7 +643,7 @@ namespace PhotoIndex
 																						   this.TopMenu_Search_Missing,
 																						   this.TopMenu_Search_Cancel,
 																						   this.TopMenu_Search_Sep1,
-																						   this.TopMenu_Search_GolbalReplace,
+																						   this.TopMenu_Search_GlobalReplace,
 																						   this.TopMenu_Search_LocalReplace});
 			this.TopMenu_Search.Text = "&Search";
 			this.TopMenu_Search.Popup += new System.EventHandler(this.TopMenu_Search_Popup);
@@ -677,32 +677,32 @@ namespace PhotoIndex
 			this.TopMenu_Search_Sep1.Index = 4;
 			this.TopMenu_Search_Sep1.Text = "-";
 			// 
-			// TopMenu_Search_GolbalReplace
+			// TopMenu_Search_GlobalReplace
 			// 
-			this.TopMenu_Search_GolbalReplace.Index = 5;
-			this.TopMenu_Search_GolbalReplace.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																										  this.TopMenu_Search_GolbalReplace_Person,
-																										  this.TopMenu_Search_GolbalReplace_Place,
-																										  this.TopMenu_Search_GolbalReplace_Category});
-			this.TopMenu_Search_GolbalReplace.Text = "&Global Replace";
+			this.TopMenu_Search_GlobalReplace.Index = 5;
+			this.TopMenu_Search_GlobalReplace.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																										  this.TopMenu_Search_GlobalReplace_Person,
+																										  this.TopMenu_Search_GlobalReplace_Place,
+																										  this.TopMenu_Search_GlobalReplace_Category});
+			this.TopMenu_Search_GlobalReplace.Text = "&Global Replace";
 			// 
-			// TopMenu_Search_GolbalReplace_Person
+			// TopMenu_Search_GlobalReplace_Person
 			// 
-			this.TopMenu_Search_GolbalReplace_Person.Index = 0;
-			this.TopMenu_Search_GolbalReplace_Person.Text = "&Person";
-			this.TopMenu_Search_GolbalReplace_Person.Click += new System.EventHandler(this.TopMenu_Search_GolbalReplace_Person_Click);
+			this.TopMenu_Search_GlobalReplace_Person.Index = 0;
+			this.TopMenu_Search_GlobalReplace_Person.Text = "&Person";
+			this.TopMenu_Search_GlobalReplace_Person.Click += new System.EventHandler(this.TopMenu_Search_GlobalReplace_Person_Click);
 			// 
-			// TopMenu_Search_GolbalReplace_Place
+			// TopMenu_Search_GlobalReplace_Place
 			// 
-			this.TopMenu_Search_GolbalReplace_Place.Index = 1;
-			this.TopMenu_Search_GolbalReplace_Place.Text = "P&lace";
-			this.TopMenu_Search_GolbalReplace_Place.Click += new System.EventHandler(this.TopMenu_Search_GolbalReplace_Place_Click);
+			this.TopMenu_Search_GlobalReplace_Place.Index = 1;
+			this.TopMenu_Search_GlobalReplace_Place.Text = "P&lace";
+			this.TopMenu_Search_GlobalReplace_Place.Click += new System.EventHandler(this.TopMenu_Search_GlobalReplace_Place_Click);
 			// 
-			// TopMenu_Search_GolbalReplace_Category
+			// TopMenu_Search_GlobalReplace_Category
 			// 
-			this.TopMenu_Search_GolbalReplace_Category.Index = 2;
-			this.TopMenu_Search_GolbalReplace_Category.Text = "&Category";
-			this.TopMenu_Search_GolbalReplace_Category.Click += new System.EventHandler(this.TopMenu_Search_GolbalReplace_Category_Click);
+			this.TopMenu_Search_GlobalReplace_Category.Index = 2;
+			this.TopMenu_Search_GlobalReplace_Category.Text = "&Category";
+			this.TopMenu_Search_GlobalReplace_Category.Click += new System.EventHandler(this.TopMenu_Search_GlobalReplace_Category_Click);
 			// 
 			// TopMenu_Search_LocalReplace
 			// 
@@ -1623,12 +1623,12 @@ namespace PhotoIndex
 				TopMenu_Search_Cancel.Enabled			= false;
 			}
 
-			TopMenu_Search_GolbalReplace.Enabled		= !m_Searching;
+			TopMenu_Search_GlobalReplace.Enabled		= !m_Searching;
 			foreach (TreeNode tn in FolderTree.Nodes)
 			{
 				if (IsReadOnlyInTree(tn))
 				{
-					TopMenu_Search_GolbalReplace.Enabled		= false;
+					TopMenu_Search_GlobalReplace.Enabled		= false;
 				}
 			}
 
@@ -1702,7 +1702,7 @@ namespace PhotoIndex
 			SearchCancel();
 		}
 		
-		private void TopMenu_Search_GolbalReplace_Person_Click(object sender, System.EventArgs e)
+		private void TopMenu_Search_GlobalReplace_Person_Click(object sender, System.EventArgs e)
 		{
 			ReplaceForm		f		= new ReplaceForm();
 			int				count	= 0;
@@ -1722,7 +1722,7 @@ namespace PhotoIndex
 			}
 		}
 
-		private void TopMenu_Search_GolbalReplace_Place_Click(object sender, System.EventArgs e)
+		private void TopMenu_Search_GlobalReplace_Place_Click(object sender, System.EventArgs e)
 		{
 			ReplaceForm		f		= new ReplaceForm();
 			int				count	= 0;
@@ -1742,7 +1742,7 @@ namespace PhotoIndex
 			}
 		}
 
-		private void TopMenu_Search_GolbalReplace_Category_Click(object sender, System.EventArgs e)
+		private void TopMenu_Search_GlobalReplace_Category_Click(object sender, System.EventArgs e)
 		{
 			ReplaceForm		f		= new ReplaceForm();
 			int				count	= 0;
