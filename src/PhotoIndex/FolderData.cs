@@ -647,7 +647,7 @@ namespace PhotoIndex
 			string[] thisCache = GetAllItems(ItemName);
 
 			// Get cache from array
-			string[] currentCache = (string[])GetCollateCache(ItemName);
+			string[] currentCache = GetCollateCache(ItemName);
 
 			// Check to see if they are the same length
 			if (currentCache == null || thisCache.Length != currentCache.Length)
@@ -942,7 +942,7 @@ namespace PhotoIndex
 						// (shrug) just copy
 						int Pos = 0;
 						foreach(FileData Photo in Photos)
-							if ((object)Photo != (object)Ref)
+							if (Photo != Ref)
 								m_Files[Pos++] = Photo;
 
 						// Fire events

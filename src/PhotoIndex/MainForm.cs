@@ -1921,7 +1921,7 @@ namespace PhotoIndex
 					break;
 				
 				case FolderData.FolderDataEventArgs.ChangeTypes.FileAdded:
-					TreeNode nFA = GetMatchingTreeNode(((FolderData)sender).RelativePath, FolderTree.Nodes);
+					TreeNode nFA = GetMatchingTreeNode(folder.RelativePath, FolderTree.Nodes);
 					AddHandlers(e.File);
 					nFA.Nodes.Add(TreeNodeFromFile(e.File));
 					break;
@@ -1932,8 +1932,8 @@ namespace PhotoIndex
 					break;
 				
 				case FolderData.FolderDataEventArgs.ChangeTypes.FolderAdded:
-					TreeNode nFlA = GetMatchingTreeNode(((FolderData)sender).RelativePath, FolderTree.Nodes);
-					if (nFlA.Parent == null && (FolderData) sender == e.Folder)
+					TreeNode nFlA = GetMatchingTreeNode(folder.RelativePath, FolderTree.Nodes);
+					if (nFlA.Parent == null && folder == e.Folder)
 					{
 						SetTreeNodeImage(nFlA);
 					}

@@ -278,7 +278,7 @@ namespace PhotoIndex
                     }
                     catch
                     {
-                        PreviewPictureBox.Image = (System.Drawing.Image)this.NoPreviewImage.Images[0]; 
+                        PreviewPictureBox.Image = this.NoPreviewImage.Images[0];
                     }
                     MainForm.SizePictureBoxToGroupBox(PreviewPictureBox, PreviewGroupBox);
                 }
