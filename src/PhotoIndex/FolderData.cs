@@ -338,7 +338,6 @@ namespace PhotoIndex
 				// Make the index not exist
 				m_PhotoIndex = new PhotoIndex();
 				m_IndexExists = false;
-				m_IndexExists = false;
 				m_ReadOnly = true;
 			} // End of else
 

@@ -1993,7 +1993,7 @@ namespace PhotoIndex
 
 		private void ListPeople_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Enter)
+			if (e.KeyCode == Keys.Enter)
 			{
 				OnEditPeople();
 			}
@@ -2001,7 +2001,7 @@ namespace PhotoIndex
 
 		private void ListPlaces_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Enter)
+			if (e.KeyCode == Keys.Enter)
 			{
 				OnEditPlaces();
 			}
@@ -2009,7 +2009,7 @@ namespace PhotoIndex
 
 		private void ListCategory_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Enter)
+			if (e.KeyCode == Keys.Enter)
 			{
 				OnEditCategories();
 			}
