@@ -147,7 +147,7 @@ namespace PhotoIndex
 			{
 				if (value != m_Folder.Name)
 				{
-					string OldName = RelativePath;
+					string OldPath = RelativePath;
 					m_Folder.MoveTo(m_Folder.Parent.FullName + // Parent
 						@"\" +                                  // '\'
 						value);									// Name + Extension
@@ -161,7 +161,7 @@ namespace PhotoIndex
 						// The subfolders moved with it
 						foreach(FolderData Folder in m_SubFolders)
 							Folder.ParentMoved();
-					if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderName, OldName));
+					if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderName, OldPath));
 				} // End of if
 
 			} // End of set

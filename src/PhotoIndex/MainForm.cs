@@ -846,9 +846,9 @@ namespace PhotoIndex
 				try
 				{
 					string[]		FilePath = {m_CurrentFile.FilePath};
-					DataObject		m_DragData = new DataObject(DataFormats.FileDrop, FilePath);
+					DataObject		DragData = new DataObject(DataFormats.FileDrop, FilePath);
 
-					MainPreviewImage.DoDragDrop(m_DragData, DragDropEffects.Copy);
+					MainPreviewImage.DoDragDrop(DragData, DragDropEffects.Copy);
 
 				}
 				catch {}

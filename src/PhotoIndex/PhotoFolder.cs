@@ -108,13 +108,13 @@ namespace PhotoIndex
 		private void RefreshFileList(string[] FileExtensions)
 		{
 			//Get updated lists of our subelements
-			ArrayList A = new ArrayList();
-			ArrayList B = new ArrayList();
-			ArrayList C = new ArrayList();
-			ListIntersection(m_Files, m_DirectoryInfo.GetFiles(), B, A, C);
+			ArrayList NewFiles = new ArrayList();
+			ArrayList DeletedFiles = new ArrayList();
+			ArrayList CommonFiles = new ArrayList();
+			ListIntersection(m_Files, m_DirectoryInfo.GetFiles(), DeletedFiles, NewFiles, CommonFiles);
 		}
 		
-		private void RefreshXX(string[] FileExtensions)
+		private void RefreshFolderList(string[] FileExtensions)
 		{
 			DirectoryInfo[] CurrentFolders;
 			try{CurrentFolders = m_DirectoryInfo.GetDirectories();}
@@ -126,10 +126,10 @@ namespace PhotoIndex
 			}
 
 			//Get updated lists of our subelements
-			ArrayList AFolders = new ArrayList();
-			ArrayList BFolders = new ArrayList();
-			ArrayList CFolders = new ArrayList();
-			ListIntersection(m_Folders, CurrentFolders, AFolders, BFolders, CFolders);
+			ArrayList DeletedFolders = new ArrayList();
+			ArrayList NewFolders = new ArrayList();
+			ArrayList CommonFolders = new ArrayList();
+			ListIntersection(m_Folders, CurrentFolders, DeletedFolders, NewFolders, CommonFolders);
 		}
 		
 		

@@ -28,7 +28,7 @@ namespace PhotoIndex
         //Our Variables
         public FolderData[] m_AllFolders = null;
         public FolderData m_Folder = null;
-        private int m_File = -1;
+        private int m_FileIndex = -1;
 
         public WizardForm()
         {
@@ -241,7 +241,7 @@ namespace PhotoIndex
         {
             if(m_Folder.Files.Length > 0)
             {
-                m_File = 0;
+                m_FileIndex = 0;
             }
             UpdateData();
         }
@@ -254,13 +254,13 @@ namespace PhotoIndex
                 this.PreviewPictureBox.Image = null;
             }
 
-            if(m_File != -1)
+            if(m_FileIndex != -1)
             {
-                this.Text = "Index Folder Wizard: " + m_Folder.Files[m_File].Name;
-                CommentText.Text = m_Folder.Files[m_File].Comment;
-                PeopleALI.ArrayData = m_Folder.Files[m_File].People;
-                PlacesALI.ArrayData = m_Folder.Files[m_File].Places;
-                CategoriesALI.ArrayData = m_Folder.Files[m_File].Categories;
+                this.Text = "Index Folder Wizard: " + m_Folder.Files[m_FileIndex].Name;
+                CommentText.Text = m_Folder.Files[m_FileIndex].Comment;
+                PeopleALI.ArrayData = m_Folder.Files[m_FileIndex].People;
+                PlacesALI.ArrayData = m_Folder.Files[m_FileIndex].Places;
+                CategoriesALI.ArrayData = m_Folder.Files[m_FileIndex].Categories;
 
                 PeopleALI.ArrayOptions = FolderData.GetAllPeople(m_AllFolders);
                 PlacesALI.ArrayOptions = FolderData.GetAllPlaces(m_AllFolders);
@@ -270,11 +270,11 @@ namespace PhotoIndex
                 PlacesALI.Enabled = true;
                 CategoriesALI.Enabled = true;
 
-                if(m_Folder.Files[m_File].Exists)
+                if(m_Folder.Files[m_FileIndex].Exists)
                 {
                     try
                     {
-                        PreviewPictureBox.Image = m_Folder.Files[m_File].GetImage();
+                        PreviewPictureBox.Image = m_Folder.Files[m_FileIndex].GetImage();
                     }
                     catch
                     {
@@ -283,9 +283,9 @@ namespace PhotoIndex
                     MainForm.SizePictureBoxToGroupBox(PreviewPictureBox, PreviewGroupBox);
                 }
                 PreviewPictureBox.Enabled = true;
-                Back_Button.Enabled = m_File > 0; 
-                Copy_Button.Enabled = m_File > 0; 
-                Forward_Button.Enabled = m_File < (m_Folder.Files.Length - 1);
+                Back_Button.Enabled = m_FileIndex > 0; 
+                Copy_Button.Enabled = m_FileIndex > 0; 
+                Forward_Button.Enabled = m_FileIndex < (m_Folder.Files.Length - 1);
             }
             else
             {
@@ -313,7 +313,7 @@ namespace PhotoIndex
 
         private void Back_Button_Click(object sender, System.EventArgs e)
         {
-            m_File--;
+            m_FileIndex--;
             UpdateData();
         }
 
@@ -341,26 +341,26 @@ namespace PhotoIndex
 
         private void Forward_Button_Click(object sender, System.EventArgs e)
         {
-            m_File++;
+            m_FileIndex++;
             UpdateData();
         }
 
         private void Copy_Button_Click(object sender, System.EventArgs e)
         {
-            m_Folder.Files[m_File].Comment = m_Folder.Files[m_File-1].Comment;
-            m_Folder.Files[m_File].People = m_Folder.Files[m_File-1].People;
-            m_Folder.Files[m_File].Places = m_Folder.Files[m_File-1].Places;
-            m_Folder.Files[m_File].Categories = m_Folder.Files[m_File-1].Categories;
+            m_Folder.Files[m_FileIndex].Comment = m_Folder.Files[m_FileIndex-1].Comment;
+            m_Folder.Files[m_FileIndex].People = m_Folder.Files[m_FileIndex-1].People;
+            m_Folder.Files[m_FileIndex].Places = m_Folder.Files[m_FileIndex-1].Places;
+            m_Folder.Files[m_FileIndex].Categories = m_Folder.Files[m_FileIndex-1].Categories;
             UpdateData();
         }
 
         private void PreviewPictureBox_DoubleClick(object sender, System.EventArgs e)
         {
-            if(m_File != -1 && m_Folder.Files[m_File].Exists)
+            if(m_FileIndex != -1 && m_Folder.Files[m_FileIndex].Exists)
             {
                 try
                 {
-                    Process.Start(m_Folder.Files[m_File].FilePath);
+                    Process.Start(m_Folder.Files[m_FileIndex].FilePath);
                 }
                 catch(Exception)
                 {
@@ -371,22 +371,22 @@ namespace PhotoIndex
 
         private void PeopleALI_DataChanged(object sender, ALI.AssistedListInput.AssistedListInputEventArgs e)
         {
-            m_Folder.Files[m_File].People = e.State;
+            m_Folder.Files[m_FileIndex].People = e.State;
         }
 
         private void PlacesALI_DataChanged(object sender, ALI.AssistedListInput.AssistedListInputEventArgs e)
         {
-            m_Folder.Files[m_File].Places = e.State;
+            m_Folder.Files[m_FileIndex].Places = e.State;
         }
 
         private void CategoriesALI_DataChanged(object sender, ALI.AssistedListInput.AssistedListInputEventArgs e)
         {
-            m_Folder.Files[m_File].Categories = e.State;
+            m_Folder.Files[m_FileIndex].Categories = e.State;
         }
 
         private void CommentText_TextChanged(object sender, System.EventArgs e)
         {
-            m_Folder.Files[m_File].Comment = CommentText.Text;
+            m_Folder.Files[m_FileIndex].Comment = CommentText.Text;
         }
 
     }
