@@ -61,14 +61,7 @@ namespace PhotoIndex
 			}
 		}
 
-		private event FolderDataChangedEventHandler m_DataChanged;
-		public event FolderDataChangedEventHandler DataChanged
-		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			add {m_DataChanged = (FolderDataChangedEventHandler)System.Delegate.Combine(m_DataChanged, value);}
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			remove {m_DataChanged = (FolderDataChangedEventHandler)System.Delegate.Remove(m_DataChanged, value);}
-		} // End of property
+		public event FolderDataChangedEventHandler DataChanged;
 
 		#endregion Events
 
@@ -161,7 +154,7 @@ namespace PhotoIndex
 						// The subfolders moved with it
 						foreach(FolderData Folder in m_SubFolders)
 							Folder.ParentMoved();
-					if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderName, OldPath));
+					if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderName, OldPath));
 				} // End of if
 
 			} // End of set
@@ -371,7 +364,7 @@ namespace PhotoIndex
 						// Can't find the folder, so it must be a new one
 						m_SubFolders[Loop] = new FolderData(Folders[Loop].FullName, FileExtensions, this);
 						m_SubFolders[Loop].DataChanged += new FolderDataChangedEventHandler(FolderChanged);
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderAdded,m_SubFolders[Loop]));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderAdded,m_SubFolders[Loop]));
 					} // End of if
 				} // End of for
 
@@ -386,7 +379,7 @@ namespace PhotoIndex
 			// Then any folders left in the DeletedFolders array are deleted....
 			foreach(FolderData fd in DeletedFolders)
 				if (fd != null)
-					if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderDeleted, fd));
+					if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderDeleted, fd));
 
 			// End of folders
 
@@ -417,7 +410,7 @@ namespace PhotoIndex
 					{
 						m_Files[Pos] = new FileData(this, m_PhotoIndex, File);
 						m_Files[Pos].DataChanged +=new FileData.FileDataChangedEventHandler(FileChanged);
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileAdded, m_Files[Pos]));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileAdded, m_Files[Pos]));
 					} // End of if
 
 					// Increment the pictures
@@ -441,7 +434,7 @@ namespace PhotoIndex
 					{
 						m_Files[Pos] = new FileData(this, m_PhotoIndex, Photo);
 						m_Files[Pos].DataChanged +=new FileData.FileDataChangedEventHandler(FileChanged);
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileAdded, m_Files[Pos]));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileAdded, m_Files[Pos]));
 					} // End of if
 
 					// Increment position
@@ -459,18 +452,18 @@ namespace PhotoIndex
 			// Then any pictures left into the DeletedFiles array are deleted
 			foreach(FileData fd in DeletedFiles)
 				if (fd != null)
-					if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileDeleted, fd));
+					if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileDeleted, fd));
 
 			// End of pictures
 
 			// Update the parent of the exists has changed
-			if (m_DataChanged != null)
+			if (DataChanged != null)
 			{
 				if ((m_Folder.Exists) && !WasValidFolder)
-					m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderAdded, this));
+					DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderAdded, this));
 				else if (!m_Folder.Exists)
 					if (WasValidFolder)
-						m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderDeleted, this));	
+						DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FolderDeleted, this));	
 					
 			}						
 		} // End of method
@@ -865,7 +858,7 @@ namespace PhotoIndex
 			}
 
 			// Fire the event
-			if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.IndexDeleted));
+			if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.IndexDeleted));
 			m_IsDirty = false;
 		}
 			
@@ -884,7 +877,7 @@ namespace PhotoIndex
 					// Check to see if this is a real change
 					if (CacheChanged("Category"))
 						// Fire as normal!
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.CategoriesCache));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.CategoriesCache));
 					break;
 				} // End of FolderDataEventArgs.ChangeTypes.CategoriesCache change
 
@@ -893,7 +886,7 @@ namespace PhotoIndex
 					// Check to see if this is a real change
 					if (CacheChanged("Person"))
 						// Fire as normal!
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PeopleCache));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PeopleCache));
 					break;
 				}
 
@@ -902,7 +895,7 @@ namespace PhotoIndex
 					// Check to see if this is a real change
 					if (CacheChanged("Place"))
 						// Fire as normal!
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PlacesCache));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PlacesCache));
 					break;
 				}
 			}
@@ -927,9 +920,9 @@ namespace PhotoIndex
 					m_IsDirty = true;
 
 					// Its people, places and categories may leave the caches
-					if (CacheChanged("Person") && m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PeopleCache));
-					if (CacheChanged("Place") && m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PlacesCache));
-					if (CacheChanged("Category") && m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.CategoriesCache));
+					if (CacheChanged("Person") && DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PeopleCache));
+					if (CacheChanged("Place") && DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PlacesCache));
+					if (CacheChanged("Category") && DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.CategoriesCache));
 
 					// Check to see if the photo actually exists...
 					if (!Ref.Exists)
@@ -945,7 +938,7 @@ namespace PhotoIndex
 								m_Files[Pos++] = Photo;
 
 						// Fire events
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileDeleted, Ref));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileDeleted, Ref));
 					} // End of if
 				break;
 				} // End of FileData.FileDataEventArgs.ChangeTypes.IndexDeleted changed
@@ -962,7 +955,7 @@ namespace PhotoIndex
 						m_IsDirty = true;
 
 						// Fire events
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.IndexAdded));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.IndexAdded));
 					} // End of if
 				break;
 				} // End of FileData.FileDataEventArgs.ChangeTypes.IndexAdded changed
@@ -979,7 +972,7 @@ namespace PhotoIndex
 					// Test to see if the cache has changed
 					if (CacheChanged("Category"))
 						// Fire events
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.CategoriesCache));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.CategoriesCache));
 					// Need to save as the folder changed
 					m_IsDirty = true;
 				break;
@@ -990,7 +983,7 @@ namespace PhotoIndex
 					// Test to see if the cache has changed
 					if (CacheChanged("Person"))
 						// Fire events
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PeopleCache));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PeopleCache));
 					// Need to save as the folder changed
 					m_IsDirty = true;
 				break;
@@ -1001,7 +994,7 @@ namespace PhotoIndex
 					// Test to see if the cache has changed
 					if (CacheChanged("Place"))
 						// Fire events
-						if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PlacesCache));
+						if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.PlacesCache));
 					// Need to save as the folder changed
 					m_IsDirty = true;
 				break;
@@ -1009,7 +1002,7 @@ namespace PhotoIndex
 
 				case FileData.FileDataEventArgs.ChangeTypes.Name:
 				{
-					if (m_DataChanged != null) m_DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileName, Ref, e.OldPath));
+					if (DataChanged != null) DataChanged(this, new FolderDataEventArgs(FolderDataEventArgs.ChangeTypes.FileName, Ref, e.OldPath));
 					// Indexed, need to save as the folder changed
 					if (Ref.IsIndexed)
 						m_IsDirty = true;
